@@ -106,9 +106,7 @@ namespace QuasaDex.Network.Droid
             int networkIndex = -1;
             for (int networkIdx = 0; networkIdx < _connectedNetworkTypes.Count; networkIdx++)
             {
-                // The cast selects Java.Lang.Object.Equals, which compares the underlying Java
-                // networks.
-                if (_connectedNetworkTypes[networkIdx].Item1.Equals((Java.Lang.Object) network))
+                if (_connectedNetworkTypes[networkIdx].Item1.Equals(network))
                 {
                     networkIndex = networkIdx;
                     break;
@@ -150,7 +148,7 @@ namespace QuasaDex.Network.Droid
             int networkIndex = -1;
             for (int networkIdx = 0; networkIdx < _connectedNetworkTypes.Count; networkIdx++)
             {
-                if (_connectedNetworkTypes[networkIdx].Item1.Equals((Java.Lang.Object) network))
+                if (_connectedNetworkTypes[networkIdx].Item1.Equals(network))
                 {
                     networkIndex = networkIdx;
                     break;

@@ -32,7 +32,7 @@ namespace QuasaDex.Network.Droid.Reachability
         public override void OnReceive(Context context, Intent intent)
         {
             // NMReachabilityServiceNetworkCallbacks handles connectivity change on Lolipop+
-            if ((int) Build.VERSION.SdkInt >= (int) BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 // Returning here stops broadcasts from overwriting the state kept by the network
                 // callbacks.
@@ -161,7 +161,7 @@ namespace QuasaDex.Network.Droid.Reachability
         private void InitializeConnectivityState(Context context)
         {
             // subsequent connectivity changes handled with version dependent callbacks
-            if ((int) Build.VERSION.SdkInt < (int) BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 // Below Lollipop the state is seeded synchronously. From Lollipop on it stays at
                 // its defaults until the first OnAvailable callback arrives.
@@ -172,7 +172,7 @@ namespace QuasaDex.Network.Droid.Reachability
         
         private void RegisterForNetworkCallbacks(Context context)
         {
-            if ((int) Build.VERSION.SdkInt < (int) BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 return;
             }
