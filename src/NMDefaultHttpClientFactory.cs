@@ -25,8 +25,7 @@ namespace QuasaDex.Network.Droid
                 handler.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             }
 
-            var client = new HttpClient(handler);
-            return client;
+            return new HttpClient(handler);
         }
     }
 }

@@ -54,8 +54,7 @@ namespace QuasaDex.Network.Droid
         private NetworkCapabilities GetCapabilitiesForNetwork(global::Android.Net.Network network)
         {
             var connectivityManager = (ConnectivityManager) global::Android.App.Application.Context.GetSystemService(global::Android.Content.Context.ConnectivityService);
-            var networkCapabilities = connectivityManager.GetNetworkCapabilities(network);
-            return networkCapabilities;
+            return connectivityManager.GetNetworkCapabilities(network);
         }
 
         private void UpdateReachabilityForNetworkCapabilities(global::Android.Net.Network network, 

@@ -63,11 +63,8 @@ namespace QuasaDex.Network.Droid.Reachability
 
             // Counts as connected when Wi-Fi or mobile is both available and connected; a null
             // info for either type counts as not connected.
-            var isConnected = 
-                ((wifiInfo != null) && wifiInfo.IsAvailable && wifiInfo.IsConnected) || 
+            return ((wifiInfo != null) && wifiInfo.IsAvailable && wifiInfo.IsConnected) ||
                 ((mobileInfo != null) && mobileInfo.IsAvailable && mobileInfo.IsConnected);
-
-            return isConnected;
         }
         
         public static NMConnectedNetworkType GetConnectedNetworkType(Context context)
