@@ -1,6 +1,4 @@
-using QuasaDex.Network.Core.BasicAuth;
 using QuasaDex.Network.Core.DataTransferMonitor;
-using MvvmCross.Platform;
 
 namespace QuasaDex.Network.Droid
 {

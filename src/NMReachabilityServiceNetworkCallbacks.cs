@@ -1,8 +1,5 @@
-using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Android.Net;
-using Android.OS;
 using QuasaDex.Network.Core.Reachability;
 using QuasaDex.Network.Droid.Reachability;
 
@@ -58,7 +55,7 @@ namespace QuasaDex.Network.Droid
         }
 
         private void UpdateReachabilityForNetworkCapabilities(global::Android.Net.Network network, 
-            NetworkCapabilities networkCapabilities, [CallerMemberName] string callerMemberName = "")
+            NetworkCapabilities networkCapabilities)
         {
             if (networkCapabilities != null)
             {

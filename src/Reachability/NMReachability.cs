@@ -1,12 +1,10 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Net;
 using Android.OS;
 using MvvmCross.Platform;
-using QuasaDex.Network.Core;
 using QuasaDex.Network.Core.Reachability;
 
 namespace QuasaDex.Network.Droid.Reachability
